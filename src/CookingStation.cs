@@ -81,7 +81,7 @@ public class CookingStation : FoodStation
                     float dropOff = 1 - undershootDropoff * (1 - progress);
                     if (dropOff > 0)
                     {
-                        foodController.Prepare(cookedState, (int)Mathf.Ceil(cookedDamage * dropOff), null);
+                        foodController.Prepare(cookedState, (int)Mathf.Ceil(cookedDamage * dropOff));
                     }
                 }
                 else
@@ -90,7 +90,7 @@ public class CookingStation : FoodStation
                     // times damage, so 15 becomes 11, never under minOverShootMult.
                     float dropOff = 1 - overshootDropoff * (progress - 1);
                     dropOff = Mathf.Clamp(dropOff, minOverShootMult, 1);
-                    foodController.Prepare(cookedState, (int)Mathf.Ceil(cookedDamage * dropOff), null);
+                    foodController.Prepare(cookedState, (int)Mathf.Ceil(cookedDamage * dropOff));
                 }
             }
             // Reset only when removal worked, so the next item starts raw.

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MainCameraSingleton : MonoBehaviour
+{
+    public static Camera instance;
+
+    private void Awake()
+    {
+        instance = GetComponent<Camera>();
+    }
+}
