@@ -81,10 +81,9 @@ public class EnemySpawner : MonoBehaviour
             }
         }
 
-        // Blinks only outside combat; the modulo binds before the multiply, so the result depends
-        // on how Time.time compares with warningBlinkTimer.
+        // Blinks only outside combat: off for warningBlinkTimer, then on for as long.
         warningRenderer.enabled = !CombatController.instance.IsInCombat &&
-            (Time.time % warningBlinkTimer * 2) > warningBlinkTimer;
+            (Time.time % (warningBlinkTimer * 2)) > warningBlinkTimer;
     }
 
     private void SpawnEnemy()

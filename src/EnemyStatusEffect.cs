@@ -40,8 +40,7 @@ public abstract class EnemyStatusEffect : MonoBehaviour
     protected virtual void ApplyStatusEffect(StatusEffect effect)
     {
         CurrentPower = effect.Power;
-        // Durations are indexed by power itself, not power minus one, so element 0 is unused.
-        effectTimer = levelDurations[CurrentPower];
+        effectTimer = levelDurations[CurrentPowerIndex];
     }
 
     protected virtual void Update()

@@ -195,7 +195,7 @@ public class FoodCutRegion : MonoBehaviour
     /// <returns></returns>
     private List<Collider2D> GetTargetsOnMouse()
     {
-        Ray mouseRay = MainCameraSingleton.instance.ScreenPointToRay(RayPosition);
+        Ray mouseRay = MainCameraSingleton.instance.ScreenPointToRay(Input.mousePosition);
         // Returns every hit along the ray, triggers included, filtered by collisionMask.
         return Physics2D.RaycastAll(mouseRay.origin, mouseRay.direction, float.PositiveInfinity, collisionMask).Select(a => a.collider).ToList();
     }

@@ -35,9 +35,8 @@ public class TextBubblePlayer : MonoBehaviour
 	private void Awake()
 	{
 		goalText = "Lorem Ipsum Bitch (please don't see this debug text I could lose my job)";
-		// The shared list is rebuilt on every Awake, so only bubbles whose Start runs after the
-		// last Awake are in it.
-		masterList = new List<TextBubblePlayer>();
+		// Created once, so bubbles that woke earlier stay listed.
+		if (masterList == null) masterList = new List<TextBubblePlayer>();
 		initialLocalScale = transform.localScale;
 		initialLossyScale = transform.lossyScale;
 
@@ -46,7 +45,7 @@ public class TextBubblePlayer : MonoBehaviour
 
 	private void Start()
 	{
-		// Added in Start, after every Awake, so the list reset in Awake does not drop it.
+		// Added in Start, once Awake has created the list.
 		masterList.Add(this);
 	}
 
