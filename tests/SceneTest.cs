@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -25,21 +24,13 @@ public abstract class SceneTest : System.IDisposable
 
     protected FoodController Held => Scene.Mouse.CurrentGrabbable?.foodController;
     protected static FoodStation At(Component c) => c.GetComponent<MouseGrabbable>().CurrentStation;
-    protected static IEnumerable<T> Live<T>() => EngineHost.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<T>());
+    protected static IEnumerable<T> Live<T>() where T : Component => GameScene.Live<T>();
     protected static List<string> Popups => Live<DestroyAfterTime>().Select(d => d.GetComponent<TextMeshPro>()?.text).Where(t => t != null).ToList();
     protected static int Health(Unit u) => Get<int>(u, "health");
     protected static int Power(Unit u, StatusEffectData d) => u.StatusEffectManager.GetEffectLevel(d);
     protected static int Effect(FoodController f, StatusEffectData d) => f.food.StatusEffects.FirstOrDefault(e => e.Data == d)?.Power ?? 0;
 
-    protected static T Get<T>(object o, string field)
-    {
-        for (var t = o.GetType(); ; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-                return (T)f.GetValue(o);
-        }
-    }
+    protected static T Get<T>(object target, string field) => GameScene.Get<T>(target, field);
 
     /// <summary>Takes the food in inventory slot x into the pan, sets its cooking progress and takes it out again (held).</summary>
     protected FoodController Cook(string x, float progress)
