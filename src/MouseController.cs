@@ -69,9 +69,12 @@ public class MouseController : MonoBehaviour
     {
         if (CurrentGrabbable == null)
         {
-            if (CanGrab(HoveringGrabbable))
+            if (HoveringGrabbable != null)
             {
-                Grab(HoveringGrabbable);
+                if (CanGrab(HoveringGrabbable))
+                {
+                    Grab(HoveringGrabbable);
+                }
             }
             else if (HoveringStation != null)
             {

@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One short test a job of shared/JOBS.md, played with the example's commands.</summary>
+/// <summary>One short test a job of the game, played with the example's commands.</summary>
 public class JobTests : SceneTest
 {
     [Fact]
@@ -46,7 +46,7 @@ public class JobTests : SceneTest
             Play("move -2.9 -1.2", "move -3.5 -0.6", "move -4.1 -1.2", "move -3.5 -1.8");
         Assert.True(Scene.Pot.CookSpeedMult > 2);
         Assert.True(Get<float>(Scene.Pot, "progress") - pot > 2.5f * (Get<float>(Scene.Pan, "progress") - pan));
-        Play("up", "move -1.5 -1.2", "click");
+        Play("up", "move -1.5 -1.2", "right");
         Assert.Equal(1, Scene.Pot.CookSpeedMult);
         while (Get<float>(Scene.Pan, "progress") < 1 && Time.time < 20)
             Play("wait 0.02");

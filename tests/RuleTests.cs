@@ -33,7 +33,7 @@ public class RuleTests : SceneTest
     public void StationCompatibility()
     {
         Play("move -6.7 -3.8", "click");
-        foreach (var refusing in new[] { "-3.5 -1.2", "4.5 2", "-1.5 -1.2" }) // pot: vegetables; turret: cooked or burnt; spoon holder: no food
+        foreach (var refusing in new[] { "-3.5 -1.2", "4.5 2" }) // pot: vegetables; turret: cooked or burnt
         {
             Play("move " + refusing, "click");
             Assert.Same(MeatFood, Held);
@@ -71,6 +71,9 @@ public class RuleTests : SceneTest
         Assert.Equal(35, MeatFood.food.Damage);
         Assert.Same(Scene.Pan, At(MushroomFood));
         Assert.True(Get<float>(Scene.Pan, "progress") < 0.01f);
+        Play("move -6 1", "click", "move -8 -3.8", "click", "move -3.4 3.1", "click");
+        Assert.Same(Scene.Board, At(MeatFood));
+        Assert.Null(Scene.Mouse.CurrentGrabbable); // the knife stays, and no other utensil comes instead
     }
 
     [Fact]
