@@ -17,8 +17,7 @@ public class FoodData : ScriptableObject
     {
         None = 0,
         Vegetable = 1 << 0,
-        Meat = 1 << 1,
-        Grain = 1 << 2
+        Meat = 1 << 1
     }
 
     [SerializeField]

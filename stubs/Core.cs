@@ -12,12 +12,6 @@ namespace UnityEngine
         DontRequireReceiver = 1
     }
 
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute
     {
@@ -26,22 +20,16 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class MultilineAttribute : Attribute
     {
-        public readonly int lines;
-
         public MultilineAttribute(int lines = 3)
         {
-            this.lines = lines;
         }
     }
 
@@ -67,8 +55,6 @@ namespace UnityEngine
         public override int GetHashCode() => id;
 
         public override bool Equals(object other) => (other == null || other is Object) && Same(this, other as Object);
-
-        public override string ToString() => destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
         public static bool operator ==(Object a, Object b) => Same(a, b);
 
@@ -101,11 +87,6 @@ namespace UnityEngine
             return (T)EngineHost.Clone(original, null, null, Quaternion.identity);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)EngineHost.Clone(original, parent, null, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)EngineHost.Clone(original, null, position, rotation);
@@ -122,10 +103,6 @@ namespace UnityEngine
         internal Transform tf;
         internal readonly List<Component> comps = new List<Component>();
         internal bool active = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, Type.EmptyTypes)
         {
@@ -148,7 +125,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Transform transform => tf;
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (tf.parentTf == null || tf.parentTf.go.activeInHierarchy);
 
@@ -237,8 +213,6 @@ namespace UnityEngine
             get => go.tag;
             set => go.tag = value;
         }
-
-        public Component GetComponent(Type type) => go.GetComponent(type);
 
         public T GetComponent<T>() => go.GetComponent<T>();
 
@@ -332,8 +306,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent != null && newParent.IsChildOf(this))
@@ -361,12 +333,6 @@ namespace UnityEngine
         {
             get => localPos;
             set => localPos = value;
-        }
-
-        public Quaternion localRotation
-        {
-            get => localRot;
-            set => localRot = value;
         }
 
         public Vector3 localScale
@@ -415,9 +381,9 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
+        public void Translate(Vector3 translation)
         {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
+            position += TransformDirection(translation);
         }
 
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;

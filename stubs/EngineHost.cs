@@ -53,7 +53,11 @@ namespace UnityEngine
                         Call(mb, "Start", 0, null);
                     }
                 }
-                Physics2D.Simulate(Time.deltaTime);
+                // As in the engine, no physics step runs while time stands still.
+                if (Time.deltaTime > 0f)
+                {
+                    Physics2D.Simulate(Time.deltaTime);
+                }
                 MouseMessages();
                 RunAll("Update");
                 RunInvokes();

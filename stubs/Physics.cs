@@ -57,7 +57,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -68,15 +67,9 @@ namespace UnityEngine
         public const int AllLayers = ~0;
         private static readonly List<(CircleCollider2D a, CircleCollider2D b)> contacts = new List<(CircleCollider2D, CircleCollider2D)>();
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
-
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => Query(origin, direction, distance, layerMask).FirstOrDefault();
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction) => RaycastAll(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance) => RaycastAll(origin, direction, distance, DefaultRaycastLayers);
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask) => Query(origin, direction, distance, layerMask).ToArray();
 
@@ -203,18 +196,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
-        Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl,
-        Mouse0 = 323, Mouse1, Mouse2
+        F = 102
     }
 
     public static class Input
@@ -227,13 +210,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition => mouse;
 
-        public static bool GetMouseButton(int button) => buttons[button];
-
         public static bool GetMouseButtonDown(int button) => down[button];
 
         public static bool GetMouseButtonUp(int button) => up[button];
-
-        public static bool GetKey(KeyCode key) => keysPressed.Contains(key);
 
         public static bool GetKeyDown(KeyCode key) => keysPressed.Contains(key);
 
@@ -296,17 +275,9 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => true;
 
-        public static void Log(object message) => Console.WriteLine(message);
-
         public static void LogError(object message) => Console.Error.WriteLine("Error: " + message);
 
-        public static void LogException(Exception exception) => EngineHost.Report(exception);
-
         public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f)
         {
         }
     }

@@ -42,7 +42,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         private Dictionary<string, object> parameters = new Dictionary<string, object>();
-        private Dictionary<string, int> triggerCounts = new Dictionary<string, int>();
 
         public float speed { get; set; } = 1f;
 
@@ -52,24 +51,12 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) => parameters[name] = value;
 
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-
         public void SetFloat(string name, float value) => parameters[name] = value;
 
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-
         // A trigger stays set until reset (no controller consumes it); GetBool reads it as the engine does.
-        public void SetTrigger(string name)
-        {
-            parameters[name] = true;
-            triggerCounts[name] = GetTriggerCount(name) + 1;
-        }
+        public void SetTrigger(string name) => parameters[name] = true;
 
         public void ResetTrigger(string name) => parameters[name] = false;
-
-        public bool IsTriggerSet(string name) => GetBool(name);
-
-        public int GetTriggerCount(string name) => triggerCounts.TryGetValue(name, out int n) ? n : 0;
     }
 
     public class ParticleSystem : Component
@@ -115,8 +102,6 @@ namespace UnityEngine.UI
     {
         private float fill = 1f;
 
-        public Sprite sprite { get; set; }
-
         public float fillAmount
         {
             get => fill;
@@ -156,21 +141,9 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.Assertions
 {
-    // As in the engine, a failed assertion is logged and execution goes on.
+    // Nothing in the game asserts; the class keeps the namespace that its files name.
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                Debug.LogError("Assertion failed. " + (message ?? "Value was False"));
-            }
-        }
-
-        public static void IsNotNull(object value, string message = null)
-        {
-            IsTrue(value != null && !(value is Object o && !o), message ?? "Value was Null");
-        }
     }
 }
 
