@@ -69,14 +69,11 @@ public class MouseController : MonoBehaviour
     {
         if (CurrentGrabbable == null)
         {
-            if (HoveringGrabbable != null)
+            if (CanGrab(HoveringGrabbable))
             {
-                if (CanGrab(HoveringGrabbable))
-                {
-                    Grab(HoveringGrabbable);
-                }
+                Grab(HoveringGrabbable);
             }
-            else if (HoveringStation != null)
+            else if (HoveringGrabbable == null && HoveringStation != null)
             {
                 MouseGrabbable fromStation = HoveringStation.GetGrababbleFromStationClick();
                 if (CanGrab(fromStation))

@@ -46,6 +46,7 @@ public class MouseGrabbable : MonoBehaviour
 
     private void Update()
     {
+        float snapAmount = Mathf.Min(1, snapSpeed * Time.deltaTime * 60);
         if (isHeld)
         {
             Vector3 mousePosition = MouseController.instance.transform.position;
@@ -53,9 +54,9 @@ public class MouseGrabbable : MonoBehaviour
         }
         else if (snapGoal != null)
         {
-            MoveTowardsGoal(Mathf.Min(1, snapSpeed * Time.deltaTime * 60));
+            MoveTowardsGoal(snapAmount);
         }
-        transform.localScale = Vector3.Lerp(transform.localScale, scaleGoal, Mathf.Min(1, snapSpeed * Time.deltaTime * 60));
+        transform.localScale = Vector3.Lerp(transform.localScale, scaleGoal, snapAmount);
     }
 
     private void MoveTowardsGoal(float amount)
