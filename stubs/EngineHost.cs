@@ -126,7 +126,7 @@ namespace UnityEngine
             }
             if (value is IEnumerable items && (type.IsArray || IsList(type)))
             {
-                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Type element = ElementType(type);
                 IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (object item in items)
                 {
@@ -667,6 +667,8 @@ namespace UnityEngine
 
         private static bool IsList(Type type) => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
 
+        private static Type ElementType(Type arrayOrList) => arrayOrList.IsArray ? arrayOrList.GetElementType() : arrayOrList.GetGenericArguments()[0];
+
         private static bool IsSerializable(Type type)
         {
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
@@ -675,7 +677,7 @@ namespace UnityEngine
             }
             if (type.IsArray || IsList(type))
             {
-                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                Type element = ElementType(type);
                 return (!type.IsArray || type.GetArrayRank() == 1) && !element.IsArray && !IsList(element) && IsSerializable(element);
             }
             if (type.IsGenericType || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type))
@@ -785,9 +787,9 @@ namespace UnityEngine
                 {
                     ApplyDefaults(value, depth + 1);
                 }
-                else if (value is IList items && !typeof(Object).IsAssignableFrom(ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0]))
+                else if (value is IList items && !typeof(Object).IsAssignableFrom(ElementType(ft)))
                 {
-                    Type element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                    Type element = ElementType(ft);
                     for (int i = 0; i < items.Count; i++)
                     {
                         if (IsSerializableClass(element))
