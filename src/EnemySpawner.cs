@@ -41,10 +41,10 @@ public class EnemySpawner : MonoBehaviour
 
     public void AddEnemyGroups(EnemyGroup[] enemyGroups)
     {
-        // The stored groups grow, but the pool is rebuilt only from the groups passed in,
-        // replacing any earlier pool.
+        // The stored groups grow, and the groups passed in join the enemies still waiting to spawn.
         this.enemyGroups = this.enemyGroups.Concat(enemyGroups).ToArray();
-        EnemiesToSpawn = enemyGroups.SelectMany(a => Enumerable.Repeat(a.EnemvPrefab, a.Count)).ToList();
+        EnemiesToSpawn = (EnemiesToSpawn ?? new List<EnemyController>())
+            .Concat(enemyGroups.SelectMany(a => Enumerable.Repeat(a.EnemvPrefab, a.Count))).ToList();
     }
 
     void Update()

@@ -164,6 +164,7 @@ public class RuleTests : SceneTest
         }
         Assert.Equal(3, changes); // on from 0.5 s, off at 1 s, on at 1.5 s
         EngineHost.SetField(Scene.Base, "health", 1e5f);
+        Scene.Spawner.AddEnemyGroups(new[] { new EnemySpawner.EnemyGroup(Scene.Spawner.enemyGroups[0].EnemvPrefab, 2) });
         Play("key Space");
         var enemies = new HashSet<Unit>();
         int most = 0;
@@ -176,7 +177,7 @@ public class RuleTests : SceneTest
             Assert.False(warning.enabled);
         }
         Assert.Equal(3, most);
-        Assert.Equal(6, enemies.Count);
+        Assert.Equal(8, enemies.Count); // the 6 waiting plus the 2 added
         Assert.False(Scene.Combat.IsInCombat);
     }
 
