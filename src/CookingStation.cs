@@ -114,7 +114,7 @@ public class CookingStation : FoodStation
         return !mouseGrabbables.Any();
     }
 
-    public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrababble)
+    public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrabbable)
     {
         // Swapping always trades with the item already here.
         return mouseGrabbables.FirstOrDefault();

@@ -17,11 +17,11 @@ public class CuttableStartShift : MonoBehaviour
     /// </summary>
     private float timeStarted = -100f;
 
-    private Vector3 initiaLocalPosition;
+    private Vector3 initialLocalPosition;
 
     private void Start()
     {
-        initiaLocalPosition = transform.localPosition;
+        initialLocalPosition = transform.localPosition;
     }
 
     public void Initiate(float angle)
@@ -35,7 +35,7 @@ public class CuttableStartShift : MonoBehaviour
         if (timeStarted >= 0f)
         {
             // Distance scales with the piece's own size, so smaller pieces move apart less.
-            transform.localPosition = initiaLocalPosition + (Vector3)MathHelper.getVector2FromAngle(angle, distanceOverTime.Evaluate(Time.time - timeStarted) * distanceOverTimeExtremeMult * transform.localScale.x);
+            transform.localPosition = initialLocalPosition + (Vector3)MathHelper.getVector2FromAngle(angle, distanceOverTime.Evaluate(Time.time - timeStarted) * distanceOverTimeExtremeMult * transform.localScale.x);
         }
     }
 }

@@ -44,7 +44,7 @@ public class EnemySpawner : MonoBehaviour
         // The stored groups grow, and the groups passed in join the enemies still waiting to spawn.
         this.enemyGroups = this.enemyGroups.Concat(enemyGroups).ToArray();
         EnemiesToSpawn = (EnemiesToSpawn ?? new List<EnemyController>())
-            .Concat(enemyGroups.SelectMany(a => Enumerable.Repeat(a.EnemvPrefab, a.Count))).ToList();
+            .Concat(enemyGroups.SelectMany(a => Enumerable.Repeat(a.EnemyPrefab, a.Count))).ToList();
     }
 
     void Update()
@@ -109,7 +109,7 @@ public class EnemySpawner : MonoBehaviour
         [SerializeField]
         private int count;
 
-        public EnemyController EnemvPrefab => enemyPrefab;
+        public EnemyController EnemyPrefab => enemyPrefab;
         public int Count => count;
 
         /// <summary>

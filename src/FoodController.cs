@@ -21,7 +21,7 @@ public class FoodController : MonoBehaviour
 
     [SerializeField]
     private TextBubbleOpacityLerp textOpacityLerp;
-    public TextBubbleOpacityLerp TextOpecityLerp { get => textOpacityLerp; }
+    public TextBubbleOpacityLerp TextOpacityLerp { get => textOpacityLerp; }
 
     [SerializeField]
     private ProgressBar progressBar;

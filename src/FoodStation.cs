@@ -187,7 +187,7 @@ public abstract class FoodStation : MonoBehaviour
         return true;
     }
 
-    public virtual MouseGrabbable GetGrababbleFromStationClick() {
+    public virtual MouseGrabbable GetGrabbableFromStationClick() {
         if (!this.canClickOnStationToRetrieve)
         {
             return null;
@@ -202,7 +202,7 @@ public abstract class FoodStation : MonoBehaviour
 
     public abstract bool CanAcceptGrabbable(MouseGrabbable grabbable);
 
-    public abstract MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrababble);
+    public abstract MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrabbable);
 
     public virtual void AddGrabbable(MouseGrabbable grabbable)
     {

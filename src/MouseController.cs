@@ -75,7 +75,7 @@ public class MouseController : MonoBehaviour
             }
             else if (HoveringGrabbable == null && HoveringStation != null)
             {
-                MouseGrabbable fromStation = HoveringStation.GetGrababbleFromStationClick();
+                MouseGrabbable fromStation = HoveringStation.GetGrabbableFromStationClick();
                 if (CanGrab(fromStation))
                 {
                     Grab(fromStation);

@@ -16,7 +16,7 @@ public class PreparedFoodSprites : MonoBehaviour
     /// Sets every food renderer's sprite, then applies each prep effect whose flags include the
     /// given state.
     /// </summary>
-    public void SetEffects(Sprite sprite, FoodData.State sate)
+    public void SetEffects(Sprite sprite, FoodData.State state)
     {
         SpriteRenderer firstFoodRenderer = foodRenderers.FirstOrDefault();
         foreach (SpriteRenderer foodRenderer in foodRenderers)
@@ -27,7 +27,7 @@ public class PreparedFoodSprites : MonoBehaviour
         foreach (PrepEffect prepEffect in prepEffects)
         {
             // HasFlag means an effect marked for several states fires for any of them.
-            if (prepEffect.State.HasFlag(sate))
+            if (prepEffect.State.HasFlag(state))
             {
                 if (prepEffect.carrySprite)
                 {

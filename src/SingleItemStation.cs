@@ -11,7 +11,7 @@ public class SingleItemStation : FoodStation
         return !mouseGrabbables.Any();
     }
 
-    public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrababble)
+    public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrabbable)
     {
         if (!mouseGrabbables.Any())
         {

@@ -56,10 +56,10 @@ public class UtensilStation : FoodStation
 		}
 	}
 
-	public override MouseGrabbable GetGrababbleFromStationClick()
+	public override MouseGrabbable GetGrabbableFromStationClick()
 	{
 		if (!enable) return null;
-		return base.GetGrababbleFromStationClick();
+		return base.GetGrabbableFromStationClick();
 	}
 
 	public override bool CanAcceptGrabbable(MouseGrabbable grabbable)
@@ -67,7 +67,7 @@ public class UtensilStation : FoodStation
 		return true;
 	}
 
-	public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrababble)
+	public override MouseGrabbable GetGrabbableForSwap(MouseGrabbable newGrabbable)
 	{
 		return null;
 	}

@@ -164,7 +164,7 @@ public class RuleTests : SceneTest
         }
         Assert.Equal(3, changes); // on from 0.5 s, off at 1 s, on at 1.5 s
         EngineHost.SetField(Scene.Base, "health", 1e5f);
-        Scene.Spawner.AddEnemyGroups(new[] { new EnemySpawner.EnemyGroup(Scene.Spawner.enemyGroups[0].EnemvPrefab, 2) });
+        Scene.Spawner.AddEnemyGroups(new[] { new EnemySpawner.EnemyGroup(Scene.Spawner.enemyGroups[0].EnemyPrefab, 2) });
         Play("key Space");
         var enemies = new HashSet<Unit>();
         int most = 0;
