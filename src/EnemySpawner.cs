@@ -88,10 +88,10 @@ public class EnemySpawner : MonoBehaviour
 
     private void SpawnEnemy()
     {
-        int v = Random.Range(0, EnemiesToSpawn.Count());
-        var enemy = EnemiesToSpawn[v];
+        int index = Random.Range(0, EnemiesToSpawn.Count());
+        var enemy = EnemiesToSpawn[index];
         // Removing the drawn entry means each pooled enemy spawns exactly once.
-        EnemiesToSpawn.RemoveAt(v);
+        EnemiesToSpawn.RemoveAt(index);
         var enemyInstance = Instantiate(enemy, transform.position, Quaternion.identity);
         Vector3 pos = spawnPoint.transform.position;
         // Random offset in any direction, up to spawnRandomRadius from the spawn point.

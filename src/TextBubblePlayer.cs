@@ -78,16 +78,16 @@ public class TextBubblePlayer : MonoBehaviour
 			// little, so 9 lines over 2 fields give 5 rows.
 			var statLinesPerTmpComponentRoundUp = Mathf.CeilToInt(statLinesFull.Length / (float)statTmpComponents.Length - 0.2f);
 			for (int i = 0; i < statTmpComponents.Length; i++) {
-				var bigLoadOStringsPerThing = "";
+				var componentText = "";
 				for (int j = 0; j < statLinesPerTmpComponentRoundUp; j++) {
 					// Field i gets lines i, i+n, i+2n, and so on, where n is the number of fields.
 					var index = j * statTmpComponents.Length + i;
 					if (index < statLinesFull.Length && !string.IsNullOrEmpty(statLinesFull[index])) {
-						bigLoadOStringsPerThing += "\n" + statLinesFull[index];
+						componentText += "\n" + statLinesFull[index];
 					}
 				}
-				bigLoadOStringsPerThing = bigLoadOStringsPerThing.Trim();
-				statTmpComponents[i].SetText(bigLoadOStringsPerThing);
+				componentText = componentText.Trim();
+				statTmpComponents[i].SetText(componentText);
 			}
 		}
 

@@ -43,13 +43,13 @@ public class UtensilStation : FoodStation
 		boardCollider.enabled = !utensils.Any(a => a.Grabbable == MouseController.instance.CurrentGrabbable);
 		collider.enabled = enable;
 
-		bool buh = enable;
+		bool showArrow = enable;
 		// The arrow is hidden while the held item cannot go in a knife holder, even if the board
 		// has food.
 		if (MouseController.instance.CurrentGrabbable != null && !MouseController.instance.CurrentGrabbable.CompatibleStations.HasFlag(StationType.KnifeHolder)) {
-			buh = false;
+			showArrow = false;
 		}
-		arrowAnimator.SetBool("Show", buh);
+		arrowAnimator.SetBool("Show", showArrow);
 
 		foreach (var utensil in utensils) {
 			utensil.Grabbable.enabled = enable;
@@ -98,13 +98,13 @@ public class UtensilStation : FoodStation
 
 	public override bool RemoveGrabbable(MouseGrabbable grabbable)
 	{
-		var base_ = base.RemoveGrabbable(grabbable);
-		if (base_)
+		var removed = base.RemoveGrabbable(grabbable);
+		if (removed)
 		{
 			// Only a removal that succeeded turns the board collider off; a refused one leaves it
 			// as is.
 			boardCollider.enabled = false;
 		}
-		return base_;
+		return removed;
 	}
 }
