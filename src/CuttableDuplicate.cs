@@ -119,8 +119,6 @@ public class CuttableDuplicate : MonoBehaviour
     {
         Vector2 cutDirection = cutData.gestureData.mouseUpPoint - cutData.gestureData.mouseDownPoint;
 
-        float startAngle = MathHelper.getAngle(cutDirection);
-
         // Number of copies the cut will generate
         int duplicateCount = 2;
 
@@ -152,7 +150,7 @@ public class CuttableDuplicate : MonoBehaviour
                 cuttableDuplicate.coverRenderer.sprite = foodController.food.RawSlicedSprite;
                 // One level less than the parent, so the total number of cuts is bounded.
                 cuttableDuplicate.cutLevel = cutLevel - 1;
-                cuttableDuplicate.transform.Translate(Vector3.back * (float)i * 0.0025f);
+                cuttableDuplicate.transform.Translate(Vector3.back * i * 0.0025f);
             }
             CuttableStartShift startShift = duplicate.GetComponent<CuttableStartShift>();
             if (startShift != null)

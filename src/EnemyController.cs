@@ -16,7 +16,7 @@ public class EnemyController : MonoBehaviour
     void Update()
     {
         // Reaching the base destroys the enemy outright.
-        if (MathHelper.moveTowards2D(transform, (Vector2)Base.instance.transform.position, speed * SpeedMult))
+        if (MathHelper.moveTowards2D(transform, Base.instance.transform.position, speed * SpeedMult))
         {
             Destroy(gameObject);
         }

@@ -22,7 +22,7 @@ public class FoodAmmoProgressBar : MonoBehaviour
 
 		if (active) {
 			// Example: 3 of 4 portions left gives a progress of 0.75.
-			progressBar.Progress = (float)foodController.food.Ammo / (float)foodController.food.TotalAmmo;
+			progressBar.Progress = (float)foodController.food.Ammo / foodController.food.TotalAmmo;
 		}
 	}
 

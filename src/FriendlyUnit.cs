@@ -135,8 +135,7 @@ public class FriendlyUnit : MonoBehaviour
         {
             // Float cast avoids integer division; a TotalAmmo of zero gives an infinite or NaN
             // fraction.
-            float progress = (float)food.Ammo / food.TotalAmmo;
-            ammoBar.Progress = progress;
+            ammoBar.Progress = (float)food.Ammo / food.TotalAmmo;
         }
     }
 

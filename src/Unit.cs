@@ -74,8 +74,7 @@ public class Unit : MonoBehaviour
 
         if (shouldBeActive)
         {
-            float progress = (float)health / (float)maxHealth;
-            healthBar.Progress = progress;
+            healthBar.Progress = (float)health / maxHealth;
         }
     }
 
