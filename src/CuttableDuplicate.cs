@@ -119,6 +119,8 @@ public class CuttableDuplicate : MonoBehaviour
     {
         Vector2 cutDirection = cutData.gestureData.mouseUpPoint - cutData.gestureData.mouseDownPoint;
 
+        float startAngle = MathHelper.getAngle(cutDirection);
+
         // Number of copies the cut will generate
         int duplicateCount = 2;
 
@@ -128,7 +130,7 @@ public class CuttableDuplicate : MonoBehaviour
             float transformAngle = i * (360f / duplicateCount); 
             GameObject duplicate = Instantiate(duplicatePrefab, transform.position, Quaternion.identity);
             // Adding 90 degrees pushes the copies out perpendicular to the swipe, not along it.
-            float totalAngle = MathHelper.getAngle(cutDirection) + 90f + transformAngle;
+            float totalAngle = startAngle + 90f + transformAngle;
             duplicate.transform.position += (Vector3)MathHelper.getVector2FromAngle(totalAngle, scaledDuplicateSeparation * transform.localScale.x);
             // Depth offset grows with size and index so copies don't z-fight with each other or
             // larger pieces.
